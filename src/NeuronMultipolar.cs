@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Neuron multipolar.
+/// 
+/// </summary>
+public class NeuronMultipolar : Neuron {
+
+	void FixedUpdate () {
+	
+	}
+}
