@@ -293,6 +293,7 @@ public class Empresario : MonoBehaviour
                     }
                 }
             }
+            stateIsRespawning = respawning[0];
         }
     }
 
@@ -320,6 +321,7 @@ public class Empresario : MonoBehaviour
         stateIsFinished = false; // all human and robots have made it to the finish line or fallen off etc
         stateShouldLoad = false;
         stateShouldReady = false;
+        stateIsRespawning = false;
     }
 
     public void spawnPlayer(int i, Racer from, bool alive)

@@ -84,11 +84,9 @@ public class gameWeaponCannon : MonoBehaviour {
 				{
 					GameObject g = Instantiate (bullet, bullet.transform.position + new Vector3 (0, l * 0.5f, 0), bullet.transform.rotation) as GameObject;
 					g.transform.parent = null;
-					// The int overload of Random.Range returns -1 or 0, so each axis is either
-					// reduced by its spread or left as it is.
-					var vec = (bullet.transform.forward * (1 + (spread + spreadz) * Random.Range (-1, 1)));
-					vec += (bullet.transform.right * ((spread + spreadx) * Random.Range (-1, 1)));
-					vec += (bullet.transform.up * ((spread + spready) * Random.Range (-1, 1)));
+					var vec = (bullet.transform.forward * (1 + (spread + spreadz) * Random.Range (-1f, 1f)));
+					vec += (bullet.transform.right * ((spread + spreadx) * Random.Range (-1f, 1f)));
+					vec += (bullet.transform.up * ((spread + spready) * Random.Range (-1f, 1f)));
 					g.GetComponent<Rigidbody> ().velocity = vec * vel + (body != null ? body.velocity : Vector3.zero);
 					g.SetActive (true);
 					if (body != null) 
