@@ -80,14 +80,7 @@ namespace UnityEngine
                 }
                 messages[(b.GetType(), message)] = m;
             }
-            try
-            {
-                m?.Invoke(b, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
+            m?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
 
         static void Remove(Object o)
