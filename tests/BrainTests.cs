@@ -120,8 +120,6 @@ public class BrainTests
         return joy;
     }
 
-    static float Heading(Transform t) { return Mathf.Atan2(t.forward.x, t.forward.z) * 180 / Mathf.PI; }
-
     [Fact]
     public void MotorJoystick()
     {
@@ -132,12 +130,12 @@ public class BrainTests
         Engine.Step();
         Assert.Equal(10, joy.jetLeft.relativeForce.y);
         Assert.Equal(7.5f, joy.jetRight.relativeForce.y);
-        Assert.Equal(7.2f, Heading(joy.body.transform), 2);
+        Assert.Equal(7.2f, SkiffTests.Heading(joy.body.transform), 2);
         Assert.True(joy.GetComponentInChildren<gameWeaponCannon>().shouldFire);
         Input.SetKey(KeyCode.UpArrow, false);
         Input.SetKey(KeyCode.RightArrow, false);
         Engine.Step(10);
-        Assert.InRange(Heading(joy.body.transform), -1, 1);
+        Assert.InRange(SkiffTests.Heading(joy.body.transform), -1, 1);
         Assert.Equal(0, joy.jetLeft.relativeForce.y);
     }
 
@@ -150,12 +148,12 @@ public class BrainTests
         joy.brainNeuronMotorReins.synapse = 40000;
         joy.brainNeuronMotorCannons.synapse = 40000;
         Engine.Step();
-        float heading = Heading(joy.body.transform);
+        float heading = SkiffTests.Heading(joy.body.transform);
         joy.brainSensor1.output = 1234;
         Engine.Step();
         Assert.Equal(7.5f, joy.jetLeft.relativeForce.y);
         Assert.Equal(10, joy.jetRight.relativeForce.y);
-        Assert.Equal(heading - 7.2f, Heading(joy.body.transform), 1);
+        Assert.Equal(heading - 7.2f, SkiffTests.Heading(joy.body.transform), 1);
         Assert.True(joy.GetComponentInChildren<gameWeaponCannon>().shouldFire);
         Assert.Equal(1234, joy.brainNeuronSensor1.axon);
     }

@@ -20,7 +20,7 @@ public class SkiffTests
         body.isKinematic = false;
     }
 
-    static float Heading(Transform t) { return Mathf.Atan2(t.forward.x, t.forward.z) * 180 / Mathf.PI; }
+    internal static float Heading(Transform t) { return Mathf.Atan2(t.forward.x, t.forward.z) * 180 / Mathf.PI; }
 
     static GameObject[] Bullets()
     {
