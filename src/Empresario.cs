@@ -209,7 +209,7 @@ public class Empresario : MonoBehaviour
                 // solve for the ones that might be dead or won't finish with a ranking of points
                 for (int j = numWinners; j < numPlayers; j++)
                 {
-                    float bp = 0;
+                    float bp = float.MinValue;
                     for (int i = 0; i < numPlayers; i++)
                     {
                         if (!isWinnerArray[i])

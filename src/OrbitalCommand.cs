@@ -55,12 +55,12 @@ public class OrbitalCommand : MonoBehaviour
             if (outputTextStatus)
             {
                 outputTextStatus.text = spawnSize + " Vehicles";
-
-                Blueprint blue = clone.GetComponentInChildren<Blueprint>();
-                lb.get(blue);
-                blue.mutate();
-                blue.build();
             }
+
+            Blueprint blue = clone.GetComponentInChildren<Blueprint>();
+            lb.get(blue);
+            blue.mutate();
+            blue.build();
         }
     }
 }

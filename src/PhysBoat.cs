@@ -44,7 +44,7 @@ public class PhysBoat : MonoBehaviour
         float force_wind_x = 0;
         float force_wind_y = 0;
 
-        if (boatBuoyancy != 0)
+        if (boatEnable && boatBuoyancy != 0)
         {
             // water buoyancy
             float physBoatY = 0;
@@ -59,7 +59,7 @@ public class PhysBoat : MonoBehaviour
             }
             else
             {
-                physBoatY = (boatRadius - transform.position.y) / 2.0f;
+                physBoatY = (boatRadius - transform.position.y) / (2.0f * boatRadius);
             }
             probeBoatY = physBoatY;
 
@@ -69,7 +69,7 @@ public class PhysBoat : MonoBehaviour
             inputRigidBody.angularDrag = boatDragAngAir + (boatDragAngWater - boatDragAngAir) * physBoatY;
         }
 
-        if (wind != 0)
+        if (windEnable && wind != 0)
         {
             // wind horizontal forces
             float t = Time.realtimeSinceStartup;

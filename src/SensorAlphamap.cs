@@ -44,7 +44,7 @@ public class SensorAlphamap : Sensor {
 
 		float[,,] d = inputTerrain.terrainData.GetAlphamaps (x,y,1,1);
 		a = d[0,0,0];
-		b = d[0,0,1];
+		b = d.GetLength(2) > 1 ? d[0,0,1] : 0;
 	
 		output = (ushort)(65534f*d[0,0,inputTerrainTextureIndex]);
 

@@ -45,7 +45,7 @@ public class StatGraphFixed : MonoBehaviour {
 		
 		
 		curve = new AnimationCurve();
-		for(int i=0;i<size;i++)
+		for(int i=0;i<size && i<samples;i++)
 		{
 			curve.AddKey(new Keyframe(times[i]/current,values[i]));
 			

@@ -43,7 +43,7 @@ void FixedUpdate () {
     
     else 
     {
-      y = (boatsize-transform.position.y)/2.0f;
+      y = (boatsize-transform.position.y)/(2.0f*boatsize);
     }
     
     constantforce.force = new Vector3(0,9.81f*2*y*boat*rigidbody.mass,0);

@@ -235,6 +235,11 @@ public class BrainTests
         Engine.Step(126);
         Assert.Equal("2 Vehicles", lab.oc.outputTextStatus.text);
         Assert.Equal(2, lab.oc.rallyPoint.GetComponentsInChildren<Vehicle>().Length);
+        // Without a status text the clone is still built from a leader.
+        lab.oc.outputTextStatus = null;
+        Engine.Step(126);
+        blue = lab.oc.rallyPoint.GetComponentsInChildren<Blueprint>()[2];
+        Assert.Equal(4 * blue.specs[0].fv, blue.wires[0].midpoint);
     }
 
     [Fact]

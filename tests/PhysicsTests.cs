@@ -60,6 +60,9 @@ public class PhysicsTests
         Assert.Equal(1, ex.rigidbody.angularDrag);
         Assert.Equal(100, ex.rigidbody.maxAngularVelocity);
         Assert.Equal(new Vector3(1, 1, 1), ex.constantforce.torque);
+        ex.boatsize = 2;
+        Engine.Step();
+        Assert.Equal(0.5f, ex.y);
     }
 
     [Fact]
