@@ -182,15 +182,13 @@ public class RaceTests
         Assert.Equal("You won 2 place. Prize is 50 Gold Certificates.", race.hud.textPlace.text);
         Assert.Equal(" Your Reserves contain 50 Gold Certificates", race.reserves.text.text);
         Assert.True(emp.racetimer > 0);
-        // A grid on the start line: no racer has points above 0 when the race starts.
+        // Racers waiting on the start line: none has points above 0 when the race starts.
         Engine.Reset();
-        race = new RaceScene();
-        foreach (GameObject start in race.emp.currentTrack.startingLocations)
+        race = Load();
+        foreach (GameObject player in race.emp.players)
         {
-            start.transform.position = Vector3.zero;
+            player.transform.position = Vector3.zero;
         }
-        Engine.Step();
-        race.menu.on_race();
         Engine.Step(155);
         Assert.Equal(new[] { 0, 1, 2, 3 }, race.emp.winners.OrderBy(w => w));
     }
