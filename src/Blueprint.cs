@@ -35,7 +35,6 @@ public struct Spec
 
     public void fromFloat(float f)
     {
-        float orig = f;
         f = Mathf.Clamp(f, -1f, 1f);
         f = f * 127.5f + 0.5f;
         int n = (int)f;

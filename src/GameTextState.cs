@@ -23,8 +23,6 @@ public class GameTextState : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        string s = " Your Reserves contain " + state.demandDepositAccount + " Gold Certificates";
-
-        text.text = s;
+        text.text = " Your Reserves contain " + state.demandDepositAccount + " Gold Certificates";
     }
 }

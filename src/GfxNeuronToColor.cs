@@ -16,7 +16,7 @@ public class GfxNeuronToColor : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		float f = (float)(inputNeuron.axon)/65534f;
+		float f = inputNeuron.axon/65534f;
 
 		f = Mathf.Clamp01 (f);
 

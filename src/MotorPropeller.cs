@@ -17,13 +17,13 @@ public class MotorPropeller : Motor {
 
 	void FixedUpdate()
 	{
-		float inputValueAsFloat = (float)(inputValue)/65534f;
+		float inputValueAsFloat = inputValue/65534f;
 		float propForceMagnitude = minStrength + inputValueAsFloat*(maxStrength-minStrength);
 
 		probeInputFloat = inputValueAsFloat;
 		probeForceMagnitude = propForceMagnitude;
 
-		outputConstantForce.relativeForce = new Vector3 (0f, 0f, (propForceMagnitude));
+		outputConstantForce.relativeForce = new Vector3 (0f, 0f, propForceMagnitude);
 	}
 
 }

@@ -98,11 +98,10 @@ public class Racer : MonoBehaviour
     Vector3 v1 = track.checkpoints[lastCheckpoint].transform.position;
     Vector3 v2 = track.checkpoints[nextCheckpoint].transform.position;
     Vector3 p = this.transform.position;
-    float _p = 0;
     float _d0 = (p - v1).magnitude;
     float _d1 = (p - v2).magnitude;
 
-    _p = (_d0) / (_d0 + _d1);
+    float _p = _d0 / (_d0 + _d1);
 
     points = laps + (lastCheckpoint + _p) / track.checkpoints.Length;
     if (shouldExplode)

@@ -13,7 +13,7 @@ public class WireLinear : Wire {
         float f = 0;
         {//input
             probeInputAxon = neuronInput.axon;
-            f = (float)(neuronInput.axon) / 65534f;
+            f = neuronInput.axon / 65534f;
             f = Mathf.Clamp01(f);
             probeInputFloat = f;
         }

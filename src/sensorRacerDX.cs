@@ -10,8 +10,7 @@ public class sensorRacerDX : Sensor
     
     void FixedUpdate()
     {
-        float output = 0;
-        output = (dz ? racer.dz : racer.dx)/2 + .5f;
+        float output = (dz ? racer.dz : racer.dx)/2 + .5f;
         output = Mathf.Clamp01(output);
         this.output = (ushort)(output * 65534);
     }

@@ -32,14 +32,11 @@ public class utilGameHUD : MonoBehaviour {
             // Wraps the checkpoint index into the track's range, so a next index equal to the
             // checkpoint count shows as 0.
             c = c % r.track.checkpoints.Length;
-            string text = "Checkpoint " + c;
-            textCheckpoint.text = text;
+            textCheckpoint.text = "Checkpoint " + c;
 
-            string text2 = "Lap " + r.laps;
-            textLap.text = text2;
+            textLap.text = "Lap " + r.laps;
 
-            string text3 = "Time " + (int)e.racetimer + "s";
-            textTime.text = text3;
+            textTime.text = "Time " + (int)e.racetimer + "s";
 
             string text4 = "still racing";
             // A place of -1 means not yet placed; otherwise it is zero-based, so place 0 prints 1

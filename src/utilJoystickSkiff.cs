@@ -75,7 +75,7 @@ public class utilJoystickSkiff : MonoBehaviour
 					b =  Mathf.Atan2(body.transform.forward.z,body.transform.forward.x);
 					
 					c = a - b;
-					c /= (float)(2*Mathf.PI);
+					c /= 2*Mathf.PI;
 		            if (c < -0.5f) c += 1;
 		            if (c > 0.5f) c -= 1;
 
@@ -157,7 +157,7 @@ public class utilJoystickSkiff : MonoBehaviour
 	            head = new Vector2(body.transform.forward.x,body.transform.forward.z);
 	
 	            float t1 = Mathf.Atan2(head.y,head.x);
-	            float t2 = (float)(t1 / (2 * Mathf.PI)) * (float)steps + 0.5f;
+	            float t2 = t1 / (2 * Mathf.PI) * steps + 0.5f;
 	            float t3 = Mathf.Round(t2);
 	            float t4 = (t2 - t3) / steps;
 	            float t5 = -360.0f * t4;
@@ -189,9 +189,7 @@ public class utilJoystickSkiff : MonoBehaviour
 	            }
 	
 	            newVel = vel + delta;
-	            float bite;
-	            bite = 1.0f;
-	            body.velocity = newVel * bite;
+	            body.velocity = newVel;
 	        }
 		}
 	}

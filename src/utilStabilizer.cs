@@ -11,9 +11,6 @@ public class utilStabilizer : MonoBehaviour {
 	
 	void FixedUpdate ()
 	{
-		Vector3 vel = rb.velocity;
-		Vector3 work = rb.angularVelocity;
-
 		float offset = 10;
 		Vector3 offset2 = new Vector3(rb.velocity.x,0,rb.velocity.z);
 		offset *= offset2.magnitude;
