@@ -75,14 +75,14 @@ public class Empresario : MonoBehaviour
         currentTrack = world.GetComponentInChildren<Track>();
 
         Racer[] rs1 = rootMainPlayer.GetComponentsInChildren<Racer>();
-        foreach (Racer xyz in rs1)
+        foreach (Racer racer in rs1)
         {
-            xyz.track = currentTrack;
+            racer.track = currentTrack;
         }
         Racer[] rs2 = cpuRootPlayer.GetComponentsInChildren<Racer>();
-        foreach (Racer xyz in rs2)
+        foreach (Racer racer in rs2)
         {
-            xyz.track = currentTrack;
+            racer.track = currentTrack;
         }
     }
 
@@ -277,7 +277,7 @@ public class Empresario : MonoBehaviour
                         respawnTimers[i] += Time.fixedDeltaTime;
                         if (respawnTimers[i] > respawnTime)
                         {
-                            GameObject q = players[i];
+                            GameObject previous = players[i];
                             spawnPlayer(i, racer, true);
                             Racer racer2 = players[i].GetComponentInChildren<Racer>();
                             racer2.conductor = racerData[i];
@@ -288,7 +288,7 @@ public class Empresario : MonoBehaviour
                             racer2.hasExploded = false;
                             racer2.driving = true;
                             racer2.iframecounter = 3;
-                            Destroy(q);
+                            Destroy(previous);
                         }
                     }
                 }

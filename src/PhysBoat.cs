@@ -40,9 +40,9 @@ public class PhysBoat : MonoBehaviour
     void FixedUpdate()
     {
 
-        float force_forwards = 0;
+        float force_up = 0;
         float force_wind_x = 0;
-        float force_wind_y = 0;
+        float force_wind_z = 0;
 
         if (boatEnable && boatBuoyancy != 0)
         {
@@ -63,7 +63,7 @@ public class PhysBoat : MonoBehaviour
             }
             probeBoatY = physBoatY;
 
-            force_forwards = 9.81f * physBoatY * boatBuoyancy * inputRigidBody.mass;
+            force_up = 9.81f * physBoatY * boatBuoyancy * inputRigidBody.mass;
 
             inputRigidBody.drag = boatDragAir + (boatDragWater - boatDragAir) * physBoatY;
             inputRigidBody.angularDrag = boatDragAngAir + (boatDragAngWater - boatDragAngAir) * physBoatY;
@@ -93,13 +93,13 @@ public class PhysBoat : MonoBehaviour
             );
 
             force_wind_x = wind * (p0 + p1 / 2) * inputRigidBody.mass;
-            force_wind_y = wind * (p2 + p1 / 2) * inputRigidBody.mass;
+            force_wind_z = wind * (p2 + p1 / 2) * inputRigidBody.mass;
         }
 
         // rotate (always just to simplify)
         float tt = Time.realtimeSinceStartup;
         tt *= 6.28f / 23 * windChaos;
-        outputConstantForce.force = Quaternion.Euler(0, tt, 0) * new Vector3(force_wind_x, force_forwards, force_wind_y);
+        outputConstantForce.force = Quaternion.Euler(0, tt, 0) * new Vector3(force_wind_x, force_up, force_wind_z);
 
     }
 }

@@ -209,8 +209,8 @@ public class Racer : MonoBehaviour
           {
             r.gameObject.AddComponent<Rigidbody>();
             rr = r.GetComponent<Rigidbody>();
-            Rigidbody x = this.GetComponent<Rigidbody>();
-            rr.velocity = x.velocity * 0.67f;
+            Rigidbody body = this.GetComponent<Rigidbody>();
+            rr.velocity = body.velocity * 0.67f;
             rr.drag = 0.1f;
             rr.angularDrag = 0.01f;
 

@@ -10,8 +10,8 @@ public class sensorRacerDX : Sensor
     
     void FixedUpdate()
     {
-        float output = (dz ? racer.dz : racer.dx)/2 + .5f;
-        output = Mathf.Clamp01(output);
-        this.output = (ushort)(output * 65534);
+        float f = (dz ? racer.dz : racer.dx)/2 + .5f;
+        f = Mathf.Clamp01(f);
+        output = (ushort)(f * 65534);
     }
 }

@@ -38,40 +38,40 @@ public class utilGameHUD : MonoBehaviour {
 
             textTime.text = "Time " + (int)e.racetimer + "s";
 
-            string text4 = "still racing";
+            string placeText = "still racing";
             // A place of -1 means not yet placed; otherwise it is zero-based, so place 0 prints 1
             // and reads prizeValues[0].
             if (e.place != -1)
             {
-                text4 = "You won " + (e.place + 1) + " place. Prize is " + e.prizeValues[e.place] + " Gold Certificates.";
+                placeText = "You won " + (e.place + 1) + " place. Prize is " + e.prizeValues[e.place] + " Gold Certificates.";
             }
-            textPlace.text = text4;
+            textPlace.text = placeText;
 
             // hp is a fraction; 0.756 shows as 75 because the cast truncates.
             textHealth.text = "Hull at " + (int)(r.hp * 100) + "%";
 
-            var text5 = "Armaments:\n";
-            text5 += " " + r.supplies[0] + " Hydro Charges\n";
-            text5 += " " + r.supplies[1] + " Cannonballs\n";
-            text5 += " " + r.supplies[2] + " Alchems";
-            textAmmo.text = text5;
+            var ammoText = "Armaments:\n";
+            ammoText += " " + r.supplies[0] + " Hydro Charges\n";
+            ammoText += " " + r.supplies[1] + " Cannonballs\n";
+            ammoText += " " + r.supplies[2] + " Alchems";
+            textAmmo.text = ammoText;
 
-            var text6 = "Winners are: \n";
+            var winnersText = "Winners are: \n";
             for (var i = 0; i < e.numPlayers; i++)
             {
                 var winner = e.winners[i];
                 if (winner != -1)
                 {
-                    var text7 = " #" + (i+1)  + " : " + e.racerData[winner].name + ".\n";
+                    var winnerLine = " #" + (i+1)  + " : " + e.racerData[winner].name + ".\n";
                     // Slots holding -1 are skipped; racer index 0 is bolded with rich-text tags.
                     if (winner == 0) {
-                        text6 += "<b>" + text7 + "</b>";
+                        winnersText += "<b>" + winnerLine + "</b>";
                     }else{
-                        text6 += text7;
+                        winnersText += winnerLine;
                     }
                 }
             }
-            textWinners.text = text6;
+            textWinners.text = winnersText;
         }
 
         // The ready panel shows only before the start.

@@ -80,12 +80,12 @@ public class utilJoystickMotor : MonoBehaviour
             // Example: right alone gives the left jet 0.25 and the right jet -0.25 times jetPower;
             // up with right gives 1.25, clamped to 1, and 0.75.
             float verticalLeft = uf + rf / 4 - lf / 4 - df / 1;
-            float vertialRight = uf + lf / 4 - rf / 4 - df / 1;
+            float verticalRight = uf + lf / 4 - rf / 4 - df / 1;
             verticalLeft = Mathf.Clamp(verticalLeft, -1, 1) * jetPower;
-            vertialRight = Mathf.Clamp(vertialRight, -1, 1) * jetPower;
+            verticalRight = Mathf.Clamp(verticalRight, -1, 1) * jetPower;
 
             jetLeft.relativeForce = new Vector3(0, verticalLeft, 0);
-            jetRight.relativeForce = new Vector3(0, vertialRight, 0);
+            jetRight.relativeForce = new Vector3(0, verticalRight, 0);
         }
 
         // reins

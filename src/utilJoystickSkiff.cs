@@ -69,21 +69,21 @@ public class utilJoystickSkiff : MonoBehaviour
 				
 				if (point.magnitude > 1) // Threshold
 		        {
-					float a,b,c;
+					float targetAngle,heading,turnFraction;
 					
-					a =  Mathf.Atan2(point.z,point.x);
-					b =  Mathf.Atan2(body.transform.forward.z,body.transform.forward.x);
+					targetAngle =  Mathf.Atan2(point.z,point.x);
+					heading =  Mathf.Atan2(body.transform.forward.z,body.transform.forward.x);
 					
-					c = a - b;
-					c /= 2*Mathf.PI;
-		            if (c < -0.5f) c += 1;
-		            if (c > 0.5f) c -= 1;
+					turnFraction = targetAngle - heading;
+					turnFraction /= 2*Mathf.PI;
+		            if (turnFraction < -0.5f) turnFraction += 1;
+		            if (turnFraction > 0.5f) turnFraction -= 1;
 
 					float snapSlack = 1.0f / 64;
 					if (snap > 0) snapSlack = 1.0f / snap;
 					
-					if (c > snapSlack) l = true;
-					if (c < -snapSlack) r = true;
+					if (turnFraction > snapSlack) l = true;
+					if (turnFraction < -snapSlack) r = true;
 	            }
 			}
 		}
@@ -156,15 +156,15 @@ public class utilJoystickSkiff : MonoBehaviour
 	            Vector2 head;
 	            head = new Vector2(body.transform.forward.x,body.transform.forward.z);
 	
-	            float t1 = Mathf.Atan2(head.y,head.x);
-	            float t2 = t1 / (2 * Mathf.PI) * steps + 0.5f;
-	            float t3 = Mathf.Round(t2);
-	            float t4 = (t2 - t3) / steps;
-	            float t5 = -360.0f * t4;
-	            float t6 = 45.0f * Time.fixedDeltaTime;
+	            float angle = Mathf.Atan2(head.y,head.x);
+	            float dir = angle / (2 * Mathf.PI) * steps + 0.5f;
+	            float dirRounded = Mathf.Round(dir);
+	            float dirError = (dir - dirRounded) / steps;
+	            float snapTurn = -360.0f * dirError;
+	            float maxSnapTurn = 45.0f * Time.fixedDeltaTime;
 	            
-	            t5 = Mathf.Clamp(t5,-t6,t6);
-	            body.transform.Rotate(0,t5,0);
+	            snapTurn = Mathf.Clamp(snapTurn,-maxSnapTurn,maxSnapTurn);
+	            body.transform.Rotate(0,snapTurn,0);
 	        }
 	        
 	        if (fins != 0)

@@ -11,14 +11,14 @@ public class utilStabilizer : MonoBehaviour {
 	
 	void FixedUpdate ()
 	{
-		float offset = 10;
-		Vector3 offset2 = new Vector3(rb.velocity.x,0,rb.velocity.z);
-		offset *= offset2.magnitude;
-		if (rb.velocity.y > 0) {} else offset /= 4;
+		float downforce = 10;
+		Vector3 flatVelocity = new Vector3(rb.velocity.x,0,rb.velocity.z);
+		downforce *= flatVelocity.magnitude;
+		if (rb.velocity.y <= 0) downforce /= 4;
 		
 		if (cf != null)
 		{
-			cf.force = new Vector3(0,-offset,0);
+			cf.force = new Vector3(0,-downforce,0);
 		}
 	}
 }
