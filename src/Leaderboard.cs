@@ -71,7 +71,7 @@ public class Leaderboard : MonoBehaviour
         }
         else
         {
-            b.specs = temp.Clone() as Spec[];
+            b.specs = temp;
         }
         b.s2v();
     }
